@@ -1,0 +1,98 @@
+using Codeplex.Data;
+using MarketPlace;
+using MarketPlace.Yahoo;
+using MerPro.config;
+using MerPro.Forms.Add;
+using MerPro.resource;
+using MerPro.resource.Mercari;
+using MerPro.resource.Yahoo;
+using MerPro.yahoo.Booth_auction.H_code;
+using NPOI.HSSF.Record;
+using NPOI.HSSF.UserModel;
+using NPOI.HSSF.Util;
+using NPOI.POIFS.Crypt.Dsig;
+using NPOI.SS.Formula.Functions;
+using NPOI.SS.UserModel;
+using NPOI.SS.Util;
+using NPOI.XSSF.UserModel;
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Text;
+using System.Windows.Forms;
+
+namespace MerPro
+{
+    public partial class MainForm : Form
+    {
+        private List<Category> listCategory;
+
+        /// <summary>
+        /// Replaces the contents of listCategory with the downloaded categories; listCategory must
+        /// already be created.
+        /// </summary>
+        private void getCategory()
+        {
+            string url = "https://www.mercari.com/jp/masters/categories/ja_JP.json";
+            //categories.jsonをダウンロードしてStringに変換
+            string jsonText = "";
+            try
+            {
+                using (var wc = new WebClient())
+                {
+                    // Decoding the raw bytes as UTF-8 keeps the Japanese names from depending on
+                    // WebClient's Encoding setting.
+                    var bytes = wc.DownloadData(url);
+                    jsonText = Encoding.UTF8.GetString(bytes);
+                }
+                Log.Logger.Info(url);
+            }
+            catch (Exception e)
+            {
+                // Execution continues to the parse below with jsonText unchanged.
+                Log.Logger.Error(e.Message);
+            }
+
+            //Dynamic Jsonに変換
+            dynamic json = DynamicJson.Parse(jsonText, Encoding.UTF8);
+
+            //正しいjsonか
+            if ((bool)(json != null))
+            {
+                // Cleared only after a parse that is not null, so the previous list is kept when
+                // parsing gives nothing.
+                listCategory.Clear();
+
+                //全カテゴリを解析
+                foreach (dynamic key in json)
+                {
+                    // A bad entry is logged and skipped; the other entries are still read.
+                    try
+                    {
+                        // "id"取り出し
+                        dynamic id = key.Value;
+                        Category data = new Category();
+                        data.Id = (int)id.id;
+                        data.Created = DateTime.Parse(id.created);
+                        data.Updated = DateTime.Parse(id.updated);
+                        data.Name = (string)id.name;
+                        data.DisplayOrder = (string)id.display_order;
+                        data.Level = (string)id.level;
+                        data.ParentId = (string)id.parent_id;
+                        data.ItemSizeGroupId = (string)id.item_size_group_id;
+                        data.ItemBrandGroupId = (string)id.item_brand_group_id;
+                        data.TabOrder = (string)id.tab_order;
+                        data.IsDeleted = (string)id.is_deleted;
+                        // Added only after every field converts, so no half-filled Category enters
+                        // the list.
+                        listCategory.Add(data);
+                    }
+                    catch (Exception e)
+                    {
+                        Log.Logger.Error(e.Message);
+                    }
+                }
+            }
+        }
+    }
+}
