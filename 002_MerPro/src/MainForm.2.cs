@@ -1,12 +1,4 @@
 using Codeplex.Data;
-using MarketPlace;
-using MarketPlace.Yahoo;
-using MerPro.config;
-using MerPro.Forms.Add;
-using MerPro.resource;
-using MerPro.resource.Mercari;
-using MerPro.resource.Yahoo;
-using MerPro.yahoo.Booth_auction.H_code;
 using NPOI.HSSF.Record;
 using NPOI.HSSF.UserModel;
 using NPOI.HSSF.Util;

@@ -70,6 +70,7 @@ namespace MerPro
                         foreach (Account acc in f.Accounts) {
                             listAccount.Add(acc);
                         }
+                        Common.Save(System.IO.Path.Combine(dataPath, Common.AccountFile), listAccount.ToList());
                     }
                 }
             }
@@ -95,6 +96,7 @@ namespace MerPro
                     // The interval from the settings is multiplied by 60, so a setting of 5 gives
                     // 300.
                     resubmitInverval = setting.ResubmitInterval * 60;
+                    Common.Save(System.IO.Path.Combine(dataPath, Common.SettingFile), setting);
                 }
             }
         }
@@ -222,7 +224,7 @@ namespace MerPro
             return ret;
         }
         private Category getCategory(String id) {
-            return listCategory.Where(x => x.Id == id).FirstOrDefault();
+            return listCategory.Where(x => x.Id.ToString() == id).FirstOrDefault();
         }
         private String getItemSizeId(MercariItem mercari) {
             // Returns null rather than "" when there is no category, size or matching size entry.

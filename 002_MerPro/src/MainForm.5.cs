@@ -406,15 +406,9 @@ namespace MerPro
 					  this.buttonSellNow.Text = "今すぐ出品";
 					  this.buttonSellingList_Click(sender, e);
 				  }
-				  else if (account != null)
+				  else
 				  {
-					  for (int i = 0; i < account.SellTimes.Count; i++)
-					  {
-						  if (account.SellTimes[i].AutoSellTime == DateTime.MinValue)
-						  {
-							  account.SellTimes[i].AutoSellTime = Common.GetNextTime(account.IntervalDay, account.SellTimes[i].SellTime, account.SellTimes[i].SellTimeMin);
-						  }
-					  }
+					  this.scheduleAgain(account);
 				  }
 			  }
 
@@ -587,6 +581,10 @@ namespace MerPro
 				  if (this.buttonSellReserve.Text != "予約中止")
 				  {
 					  this.buttonSellingList.PerformClick();
+				  }
+				  else if (e.Error == null && !e.Cancelled)
+				  {
+					  this.scheduleAgain(e.Result as Account);
 				  }
 			  }
 

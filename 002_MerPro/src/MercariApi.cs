@@ -14,10 +14,11 @@ namespace MerPro
         public static string Login(Account account)
         {
             string res = "NG";
-            // Cached tokens are reused only while both are set and the stored expiry has not
-            // passed.
+            // Cached tokens are reused only after a login that succeeded, while both are set and
+            // the stored expiry has not passed.
             if (! string.IsNullOrEmpty(account.AccessToken)
                 && ! string.IsNullOrEmpty(account.GlobalAccessToken)
+                && ! string.IsNullOrEmpty(account.SellerId)
                 && account.ExpirationDate >= DateTime.Now)
             {
                 return "OK";

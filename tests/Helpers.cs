@@ -1,0 +1,95 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using MerPro;
+using Stubs;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>A fresh Mercari stand-in for each test that asks, with MerPro's requests handed to it.</summary>
+    public static class Stand
+    {
+        private static MercariServer server;
+
+        public static MercariServer Mercari()
+        {
+            if (server == null) MerPro.Program.UseServer("http://127.0.0.1:18480");
+            server?.Dispose();
+            server = new MercariServer(18480);
+            server.Start();
+            return server;
+        }
+
+        public static Account Seller()
+        {
+            return new Account() { Email = "seller@example.com", Password = "password" };
+        }
+
+        public static string TempFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "merpro-test-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        /// <summary>A MainForm on the stand-in with its data folder at dataPath, loaded as at start.</summary>
+        public static MainForm Form(string dataPath)
+        {
+            var form = new MainForm();
+            form.CreateControl();
+            IntPtr handle = form.Handle;
+            form.Set("dataPath", dataPath);
+            form.Call("MainForm_Load", form, EventArgs.Empty);
+            return form;
+        }
+
+        /// <summary>Runs act on the dialog of type T once it is shown, then presses its OK (or Cancel) button.</summary>
+        public static void WhenShown<T>(Action<T> act, bool ok = true) where T : Form
+        {
+            var timer = new Timer() { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                T dialog = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                if (dialog == null) return;
+                timer.Stop();
+                act(dialog);
+                (ok ? (Button)dialog.AcceptButton : (Button)dialog.CancelButton).PerformClick();
+            };
+            timer.Start();
+        }
+    }
+
+    public static class Reflect
+    {
+        private const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
+
+        public static T Get<T>(this object o, string name)
+        {
+            return (T)o.GetType().GetField(name, Flags).GetValue(o);
+        }
+
+        public static void Set(this object o, string name, object value)
+        {
+            o.GetType().GetField(name, Flags).SetValue(o, value);
+        }
+
+        public static object Call(this object o, string name, params object[] args)
+        {
+            MethodInfo method = o.GetType().GetMethods(Flags).First(m => m.Name == name && m.GetParameters().Length == args.Length
+                && m.GetParameters().Zip(args, (p, a) => a == null || p.ParameterType.IsInstanceOfType(a)).All(x => x));
+            try
+            {
+                return method.Invoke(o, args);
+            }
+            catch (TargetInvocationException ex)
+            {
+                throw ex.InnerException;
+            }
+        }
+    }
+}
