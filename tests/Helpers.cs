@@ -15,12 +15,22 @@ namespace Tests
     public static class Stand
     {
         private static MercariServer server;
+        public static readonly int Port = FreePort();
+
+        public static int FreePort()
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
 
         public static MercariServer Mercari()
         {
-            if (server == null) MerPro.Program.UseServer("http://127.0.0.1:18480");
+            if (server == null) MerPro.Program.UseServer("http://127.0.0.1:" + Port);
             server?.Dispose();
-            server = new MercariServer(18480);
+            server = new MercariServer(Port);
             server.Start();
             return server;
         }
@@ -35,6 +45,29 @@ namespace Tests
             string folder = Path.Combine(Path.GetTempPath(), "merpro-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             return folder;
+        }
+
+        /// <summary>A picture file (PNG) in folder.</summary>
+        public static string Picture(string folder, string name)
+        {
+            string file = Path.Combine(folder, name);
+            using (var bitmap = new System.Drawing.Bitmap(32, 32))
+            {
+                bitmap.Save(file, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            return file;
+        }
+
+        /// <summary>Pumps the window's messages until done holds, or fails after a minute.</summary>
+        public static void Until(Func<bool> done)
+        {
+            DateTime end = DateTime.Now.AddMinutes(1);
+            while (!done())
+            {
+                Assert.True(DateTime.Now < end, "timed out");
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
         }
 
         /// <summary>A MainForm on the stand-in with its data folder at dataPath, loaded as at start.</summary>

@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using log4net;
 using log4net.Appender;
@@ -16,7 +15,7 @@ namespace MerPro
         {
             var appender = new FileAppender
             {
-                File = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MerPro.log"),
+                File = Path.Combine(Path.GetDirectoryName(typeof(Log).Assembly.Location), "MerPro.log"),
                 AppendToFile = true,
                 Encoding = System.Text.Encoding.UTF8,
                 Layout = new PatternLayout("%date %-5level %message%newline"),

@@ -28,7 +28,7 @@ namespace Stubs
 
         public MercariServer(int port) : base(port)
         {
-            string data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data");
+            string data = Path.Combine(Path.GetDirectoryName(typeof(MercariServer).Assembly.Location), "data");
             masters = Path.Combine(data, "masters");
             JObject seed = JObject.Parse(File.ReadAllText(Path.Combine(data, "seed.json")));
             seller = (JObject)seed["seller"];
@@ -266,7 +266,7 @@ namespace Stubs
             if ((string)l["size_id"] != "") item["item_size"] = named("item_sizes", (string)l["size_id"]);
             item["photos"] = photoIds
                 ? new JArray(l["photos"].Select((url, i) => new JObject(new JProperty("id", i + 1), new JProperty("url", url))))
-                : new JArray(l["photos"]);
+                : l["photos"].DeepClone();
             return item;
         }
 
