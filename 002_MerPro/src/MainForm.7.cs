@@ -55,6 +55,7 @@ namespace MerPro
         /// <summary>Loads the saved accounts, settings and item folders from the data folder.</summary>
         private void MainForm_Load(object sender, EventArgs e)
         {
+            Directory.CreateDirectory(dataPath);
             foreach (Account account in Common.Load<List<Account>>(Path.Combine(dataPath, Common.AccountFile)))
             {
                 listAccount.Add(account);
