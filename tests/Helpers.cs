@@ -74,10 +74,8 @@ namespace Tests
         public static MainForm Form(string dataPath)
         {
             var form = new MainForm();
-            form.CreateControl();
-            IntPtr handle = form.Handle;
             form.Set("dataPath", dataPath);
-            form.Call("MainForm_Load", form, EventArgs.Empty);
+            form.Show();
             return form;
         }
 
