@@ -10,7 +10,7 @@ namespace MerPro
         {
             form.Controls.Add(new Label() { Text = label, Location = new Point(12, y + 3), Size = new Size(110, 18) });
             control.Location = new Point(128, y);
-            if (control.Width < 100 || control is TextBox || control is ComboBox) control.Width = 300;
+            control.Width = 300;
             form.Controls.Add(control);
             y += control.Height + 8;
             return control;

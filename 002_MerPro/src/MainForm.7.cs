@@ -143,7 +143,15 @@ namespace MerPro
         {
             if (string.IsNullOrEmpty(folder)) return new List<MercariItem>();
             currentPath = Path.Combine(dataPath, folder);
-            return Common.Load<List<MercariItem>>(Path.Combine(currentPath, Common.ItemFile));
+            List<MercariItem> items = Common.Load<List<MercariItem>>(Path.Combine(currentPath, Common.ItemFile));
+            foreach (MercariItem item in items.Where(i => File.Exists(i.Image1)))
+            {
+                using (var stream = new FileStream(item.Image1, FileMode.Open))
+                {
+                    item.Image = System.Drawing.Image.FromStream(stream);
+                }
+            }
+            return items;
         }
 
         private void saveMercari()
