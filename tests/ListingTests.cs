@@ -24,14 +24,13 @@ namespace Tests
             return form;
         }
 
-        public static string Prepared(MainForm form, string data, string folder)
+        public static void Prepared(MainForm form, string folder)
         {
             string pictures = Stand.TempFolder();
             Stand.Picture(pictures, "a.png");
             ImportTests.Import(form, ImportTests.Sheet(pictures,
                 ImportTests.Row("○", "新しい文庫本", "文学/小説", "700", "a.png"),
                 ImportTests.Row("○", "文庫本 3冊セット", "文学/小説", "500", "a.png")), folder);
-            return folder;
         }
 
         [Fact]
@@ -41,7 +40,7 @@ namespace Tests
             string data = Stand.TempFolder();
             using (MainForm form = LoggedIn(data))
             {
-                Prepared(form, data, "本");
+                Prepared(form, "本");
                 var items = form.Get<BindingList<MercariItem>>("listMercari");
                 Account account = form.Get<Account>("currentAccount");
                 account.Items = items.ToList();

@@ -32,7 +32,7 @@ namespace Tests
             string data = Stand.TempFolder();
             using (MainForm form = ListingTests.LoggedIn(data))
             {
-                ListingTests.Prepared(form, data, "本");
+                ListingTests.Prepared(form, "本");
                 Account account = form.Get<BindingList<Account>>("listAccount").Single();
                 account.AutoEnabled = true;
                 account.IntervalDay = 1;
@@ -64,7 +64,7 @@ namespace Tests
             string data = Stand.TempFolder();
             using (MainForm form = ListingTests.LoggedIn(data))
             {
-                ListingTests.Prepared(form, data, "本");
+                ListingTests.Prepared(form, "本");
                 Stand.WhenShown<AutoForm>(f =>
                 {
                     f.Get<CheckBox>("checkEnabled").Checked = true;

@@ -276,18 +276,22 @@ namespace MerPro
             IWorkbook book = file.EndsWith(".xls", StringComparison.OrdinalIgnoreCase) ? (IWorkbook)new HSSFWorkbook() : new XSSFWorkbook();
             ISheet sheet = book.CreateSheet("出品中");
             string[] header = { "ID", "商品名", "商品説明", "価格", "状態", "メッセージ", "URL" };
-            for (int r = 0; r <= listSelling.Count; r++)
+            IRow row = sheet.CreateRow(0);
+            for (int c = 0; c < header.Length; c++)
             {
-                IRow row = sheet.CreateRow(r);
-                string[] values = r == 0 ? header : new[] { listSelling[r - 1].Id, listSelling[r - 1].Name, listSelling[r - 1].Description, "", listSelling[r - 1].Status, listSelling[r - 1].Message, listSelling[r - 1].Url };
-                for (int c = 0; c < values.Length; c++)
-                {
-                    row.CreateCell(c).SetCellValue(values[c]);
-                }
-                if (r > 0)
-                {
-                    row.GetCell(3).SetCellValue(listSelling[r - 1].Price);
-                }
+                row.CreateCell(c).SetCellValue(header[c]);
+            }
+            for (int r = 0; r < listSelling.Count; r++)
+            {
+                MercariItem m = listSelling[r];
+                row = sheet.CreateRow(r + 1);
+                row.CreateCell(0).SetCellValue(m.Id);
+                row.CreateCell(1).SetCellValue(m.Name);
+                row.CreateCell(2).SetCellValue(m.Description);
+                row.CreateCell(3).SetCellValue(m.Price);
+                row.CreateCell(4).SetCellValue(m.Status);
+                row.CreateCell(5).SetCellValue(m.Message);
+                row.CreateCell(6).SetCellValue(m.Url);
             }
             using (var stream = new FileStream(file, FileMode.Create))
             {

@@ -23,6 +23,7 @@ namespace Stubs
         private readonly Dictionary<string, string> tokens = new Dictionary<string, string>();
         private readonly HashSet<string> sessions = new HashSet<string>();
         private readonly Dictionary<string, byte[]> photos = new Dictionary<string, byte[]>();
+        private readonly Dictionary<string, JToken> loaded = new Dictionary<string, JToken>();
         private readonly object gate = new object();
         private int nextId = 1;
 
@@ -238,7 +239,11 @@ namespace Stubs
 
         private JToken master(string name, string id)
         {
-            JToken all = JToken.Parse(File.ReadAllText(Path.Combine(masters, name + ".json")));
+            JToken all;
+            if (!loaded.TryGetValue(name, out all))
+            {
+                loaded[name] = all = JToken.Parse(File.ReadAllText(Path.Combine(masters, name + ".json")));
+            }
             IEnumerable<JToken> entries = all is JObject ? ((JObject)all).Properties().Select(p => p.Value) : all.Children();
             return entries.FirstOrDefault(e => e["id"].ToString() == id);
         }
