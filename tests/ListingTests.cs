@@ -51,6 +51,7 @@ namespace Tests
                 JToken listed = server.Listings.Single(l => (string)l["name"] == "新しい文庫本");
                 Assert.Equal("on_sale", (string)listed["status"]);
                 Assert.Equal("211", (string)listed["category_id"]);
+                Assert.Equal("70", (string)listed["sales_fee"]);
                 Assert.Single(server.Listings, l => (string)l["name"] == "文庫本 3冊セット");
             }
         }

@@ -316,7 +316,7 @@ namespace Stubs
             var listing = new JObject(new JProperty("id", id), new JProperty("status", "on_sale"), new JProperty("name", form["name"]), new JProperty("price", price),
                 new JProperty("description", form["description"]), new JProperty("num_likes", 0), new JProperty("comments", new JArray()),
                 new JProperty("seller_id", seller["id"]), new JProperty("pager_id", nextId++), new JProperty("checksum", Guid.NewGuid().ToString("N")), new JProperty("photos", urls));
-            foreach (string field in new[] { "category_id", "item_condition_id", "size_id", "brand_id", "shipping_payer_id", "shipping_method_id", "shipping_from_area_id", "shipping_duration_id" })
+            foreach (string field in new[] { "category_id", "item_condition_id", "size_id", "brand_id", "shipping_payer_id", "shipping_method_id", "shipping_from_area_id", "shipping_duration_id", "sales_fee" })
             {
                 listing[field] = form[field] ?? "";
             }
