@@ -79,6 +79,21 @@ namespace Tests
             return form;
         }
 
+        /// <summary>Answers each message box with its first button (OK, or Yes) and records its text, until the timer is stopped.</summary>
+        public static Timer AnswerMessageBoxes(System.Collections.Generic.List<string> seen)
+        {
+            var timer = new Timer() { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name.Contains("MessageBox"));
+                if (box == null) return;
+                seen.Add(box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(box) as string ?? box.Text);
+                box.Controls.OfType<Button>().OrderBy(b => b.Left).First().PerformClick();
+            };
+            timer.Start();
+            return timer;
+        }
+
         /// <summary>Runs act on the dialog of type T once it is shown, then presses its OK (or Cancel) button.</summary>
         public static void WhenShown<T>(Action<T> act, bool ok = true) where T : Form
         {

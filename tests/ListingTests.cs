@@ -42,17 +42,29 @@ namespace Tests
             {
                 Prepared(form, "本");
                 var items = form.Get<BindingList<MercariItem>>("listMercari");
-                Account account = form.Get<Account>("currentAccount");
-                account.Items = items.ToList();
-                form.Call("backgroundWorker1_DoWork", null, new DoWorkEventArgs(account));
-                Assert.Equal(1, form.Get<int>("出品OK"));
-                Assert.Equal(1, form.Get<int>("出品NG"));
+                items.ToList().ForEach(i => i.Selected = true);
+                var seen = new List<string>();
+                using (Timer answer = Stand.AnswerMessageBoxes(seen))
+                {
+                    form.Call("buttonSellNow_Click", null, EventArgs.Empty);
+                    Stand.Until(() => seen.Count == 2 && !form.Get<BackgroundWorker>("backgroundWorker1").IsBusy);
+                }
+                Assert.Equal("全ての出品を終了しました。\r\n成功:1件 失敗:1件", seen[1]);
                 Assert.Equal(new[] { "OK", "既に出品中です。" }, items.Select(i => i.出品結果));
+                Assert.Equal("1", form.Get<Label>("labelSuccess").Text);
                 JToken listed = server.Listings.Single(l => (string)l["name"] == "新しい文庫本");
-                Assert.Equal("on_sale", (string)listed["status"]);
                 Assert.Equal("211", (string)listed["category_id"]);
                 Assert.Equal("70", (string)listed["sales_fee"]);
                 Assert.Single(server.Listings, l => (string)l["name"] == "文庫本 3冊セット");
+                Assert.Contains(form.Get<BindingList<MercariItem>>("listSelling"), i => i.Name == "新しい文庫本");
+
+                items.ToList().ForEach(i => i.Selected = true);
+                using (Timer answer = Stand.AnswerMessageBoxes(seen))
+                {
+                    form.Call("buttonSellNow_Click", null, EventArgs.Empty);
+                    Stand.Until(() => seen.Count == 4);
+                }
+                Assert.Equal("既に出品中の商品があります。", seen[3]);
             }
         }
 

@@ -42,6 +42,14 @@ namespace Tests
                 form.Call("buttonSellReserve_Click", null, EventArgs.Empty);
                 Assert.Equal(2, form.Get<ListBox>("listBox1").Items.Count);
                 Assert.Equal("予約中止", form.Get<Button>("buttonSellReserve").Text);
+                var seen = new System.Collections.Generic.List<string>();
+                using (Timer answer = Stand.AnswerMessageBoxes(seen))
+                {
+                    form.Call("iD管理ToolStripMenuItem_Click", null, EventArgs.Empty);
+                    form.Call("ツールの終了ToolStripMenuItem_Click", null, EventArgs.Empty);
+                }
+                Assert.Equal(new[] { "予約実行中です。", "予約実行中です。" }, seen);
+                Assert.False(form.IsDisposed);
 
                 account.SellTimes.ForEach(s => s.AutoSellTime = DateTime.Now.AddSeconds(-1));
                 form.Call("timer1_Tick", null, EventArgs.Empty);
