@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 namespace MerPro
 {
-    /// <summary>Edits one prepared item; the masters it is handed are the choices. OK writes the fields back to Mercai.</summary>
+    /// <summary>Edits one prepared item; the masters it is handed are the choices. OK writes the fields, with the chosen category's and size's ids, back to Mercai.</summary>
     public class DetailForm : Form
     {
         private MercariItem mercari;
@@ -108,7 +108,9 @@ namespace MerPro
             mercari.Category1 = comboCategory1.Text;
             mercari.Category2 = comboCategory2.Text;
             mercari.Category3 = comboCategory3.Text;
+            mercari.CategoryId = (comboCategory3.SelectedItem as Category)?.Id.ToString() ?? "";
             mercari.Size = comboSize.Text;
+            mercari.ItemSizeId = (comboSize.SelectedItem as ItemSize)?.Id.ToString();
             mercari.BrandName = comboBrand.Text;
             mercari.ItemCondition = comboCondition.Text;
             mercari.ShippingPayer = comboShippingPayer.Text;
