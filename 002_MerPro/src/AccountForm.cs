@@ -40,16 +40,7 @@ namespace MerPro
                 accounts.Clear();
                 foreach (Account a in value)
                 {
-                    accounts.Add(new Account()
-                    {
-                        Email = a.Email,
-                        Password = a.Password,
-                        AutoEnabled = a.AutoEnabled,
-                        IntervalDay = a.IntervalDay,
-                        DeleteSkipComment = a.DeleteSkipComment,
-                        DeleteSkipLike = a.DeleteSkipLike,
-                        SellTimes = a.SellTimes,
-                    });
+                    accounts.Add(a.Copy());
                 }
             }
         }

@@ -70,15 +70,7 @@ namespace MerPro
                 copies.Clear();
                 foreach (Account a in value)
                 {
-                    copies[a] = new Account()
-                    {
-                        Email = a.Email,
-                        AutoEnabled = a.AutoEnabled,
-                        IntervalDay = a.IntervalDay,
-                        DeleteSkipComment = a.DeleteSkipComment,
-                        DeleteSkipLike = a.DeleteSkipLike,
-                        SellTimes = a.SellTimes.ToList(),
-                    };
+                    copies[a] = a.Copy();
                 }
                 comboAccount.Items.Clear();
                 comboAccount.Items.AddRange(value);

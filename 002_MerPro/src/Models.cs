@@ -25,6 +25,21 @@ namespace MerPro
         public bool DeleteSkipLike { get; set; }
         public List<Selling> SellTimes { get; set; } = new List<Selling>();
 
+        /// <summary>A copy of what is saved, with a list of slots of its own, for a dialog to edit.</summary>
+        public Account Copy()
+        {
+            return new Account()
+            {
+                Email = Email,
+                Password = Password,
+                AutoEnabled = AutoEnabled,
+                IntervalDay = IntervalDay,
+                DeleteSkipComment = DeleteSkipComment,
+                DeleteSkipLike = DeleteSkipLike,
+                SellTimes = new List<Selling>(SellTimes),
+            };
+        }
+
         public override string ToString()
         {
             return Email;
