@@ -1,5 +1,7 @@
 using System;
 using System.ComponentModel;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using MerPro;
@@ -96,6 +98,27 @@ namespace Tests
                 form.Call("ツールの終了ToolStripMenuItem_Click", null, EventArgs.Empty);
                 Assert.True(form.IsDisposed);
             }
+        }
+
+        [Fact]
+        public void TheDataFolderMenuItemHandsTheFolderToXdgOpenAndMerProStaysOpen()
+        {
+            Stand.Mercari();
+            string bin = Stand.TempFolder();
+            string opened = Path.Combine(bin, "opened");
+            File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\necho \"$1\" > " + opened + ".new && mv " + opened + ".new " + opened + "\n");
+            Process.Start("chmod", "+x " + Path.Combine(bin, "xdg-open")).WaitForExit();
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
+            string data = Stand.TempFolder();
+            using (MainForm form = Stand.Form(data))
+            {
+                form.Get<ToolStripMenuItem>("商品データフォルダを開くToolStripMenuItem").PerformClick();
+                Stand.Until(() => File.Exists(opened));
+                Assert.Equal(data + "\n", File.ReadAllText(opened));
+                Assert.False(form.IsDisposed);
+            }
+            Environment.SetEnvironmentVariable("PATH", path);
         }
     }
 }

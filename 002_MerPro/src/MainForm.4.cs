@@ -77,7 +77,12 @@ namespace MerPro
         }
 
         private void 商品データフォルダを開くToolStripMenuItem_Click(object sender, EventArgs e) {
-            Process.Start(dataPath);
+            // Mono hands no folder to the desktop's opener, so there xdg-open is asked for it.
+            if (Type.GetType("Mono.Runtime") != null) {
+                Process.Start("xdg-open", "\"" + dataPath + "\"");
+            } else {
+                Process.Start(dataPath);
+            }
         }
 
         private void ツールの終了ToolStripMenuItem_Click(object sender, EventArgs e) {
