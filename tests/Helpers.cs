@@ -94,14 +94,14 @@ namespace Tests
             return timer;
         }
 
-        /// <summary>Runs act on the dialog of type T once it is shown, then presses its OK (or Cancel) button.</summary>
-        public static void WhenShown<T>(Action<T> act, bool ok = true) where T : Form
+        /// <summary>Runs act on the dialog of type T once it is shown (and when holds), then presses its OK (or Cancel) button.</summary>
+        public static void WhenShown<T>(Action<T> act, bool ok = true, Func<bool> when = null) where T : Form
         {
             var timer = new Timer() { Interval = 50 };
             timer.Tick += (s, e) =>
             {
                 T dialog = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
-                if (dialog == null) return;
+                if (dialog == null || (when != null && !when())) return;
                 timer.Stop();
                 act(dialog);
                 (ok ? (Button)dialog.AcceptButton : (Button)dialog.CancelButton).PerformClick();

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
@@ -64,7 +65,15 @@ namespace Tests
                 Row("○", "画像なし", "漫画", "600", "none.png"));
             using (MainForm form = Stand.Form(data))
             {
-                Import(form, file, "本");
+                var seen = new List<string>();
+                using (Timer answer = Stand.AnswerMessageBoxes(seen))
+                {
+                    Stand.WhenShown<ReadForm>(f => f.SelectFileName = file);
+                    Stand.WhenShown<ReadForm>(f => f.SelectFolder = "本", when: () => seen.Count == 1);
+                    form.Call("buttonItemAdd_Click", null, EventArgs.Empty);
+                }
+                Assert.Equal(new[] { "Excelファイルとフォルダを指定してください。" }, seen);
+                Assert.True(form.Get<Button>("buttonItemEdit").Enabled && form.Get<Button>("buttonItemDelete").Enabled);
                 var items = form.Get<BindingList<MercariItem>>("listMercari");
                 Assert.Equal(new[] { "文庫本 5冊", new string('長', 41), "安い本", "不明な本", "画像なし" }, items.Select(i => i.Name));
                 Assert.Equal("", items[0].Message);
@@ -82,15 +91,15 @@ namespace Tests
                 form.Call("dataGridView1_CellPainting", null, new DataGridViewCellPaintingEventArgs(form.Get<DataGridView>("dataGridView1"), null, Rectangle(), Rectangle(), 1, 5, DataGridViewElementStates.None, null, null, "", painted, null, DataGridViewPaintParts.None));
                 Assert.Equal(System.Drawing.Color.Red, painted.ForeColor);
 
-                items[2].Selected = true;
-                Stand.WhenShown<DetailForm>(f => f.Get<NumericUpDown>("numericPrice").Value = 450);
-                form.Call("buttonItemEdit_Click", null, EventArgs.Empty);
-                Assert.Equal("", items[2].Message);
                 form.Get<CheckBox>("checkBoxAll1").Checked = true;
                 Assert.All(items, i => Assert.True(i.Selected));
                 form.Get<CheckBox>("checkBoxAll1").Checked = false;
                 items[3].Selected = items[4].Selected = true;
                 form.Call("buttonItemDelete_Click", null, EventArgs.Empty);
+                items[2].Selected = true;
+                Stand.WhenShown<DetailForm>(f => f.Get<NumericUpDown>("numericPrice").Value = 450);
+                form.Call("buttonItemEdit_Click", null, EventArgs.Empty);
+                Assert.Equal("", items[2].Message);
             }
             using (MainForm form = Stand.Form(data))
             {
@@ -98,6 +107,7 @@ namespace Tests
                 var items = form.Get<BindingList<MercariItem>>("listMercari");
                 Assert.Equal(new[] { "文庫本 5冊", new string('長', 41), "安い本" }, items.Select(i => i.Name));
                 Assert.Equal(450, items[2].Price);
+                Assert.All(items, i => Assert.False(i.Selected));
             }
         }
 

@@ -41,6 +41,8 @@ namespace MerPro
             InitializeComponent();
             comboAccount.DataSource = listAccount;
             dataGridView1.DataSource = listMercari;
+            // Mono raises no SelectionChanged when the list is refilled, so the buttons follow the list.
+            listMercari.ListChanged += (s, e) => buttonEnabled();
             getCategory();
             getBrand();
             getBrandGroups();

@@ -71,7 +71,7 @@ namespace MerPro
     /// <summary>A prepared item or a listing; the master fields hold names, or ids in the copy sent to Exhibition.</summary>
     public class MercariItem
     {
-        public bool Selected { get; set; }
+        [XmlIgnore] public bool Selected { get; set; }
         public string 在庫 { get; set; } = "";
         public string Id { get; set; } = "";
         public string Name { get; set; } = "";

@@ -19,7 +19,10 @@ namespace MerPro
             var buttonBrowse = new Button() { Text = "参照", Location = new Point(354, 11) };
             Controls.Add(buttonBrowse);
             DialogLayout.Row(this, "フォルダ", comboFolder, ref y);
-            DialogLayout.OkCancel(this, y).Click += (s, e) => select();
+            Button buttonOk = DialogLayout.OkCancel(this, y);
+            // Mono closes the dialog as soon as the button sets DialogResult, so select() sets it.
+            buttonOk.DialogResult = DialogResult.None;
+            buttonOk.Click += (s, e) => select();
             buttonBrowse.Click += (s, e) => browse();
         }
 
@@ -53,10 +56,10 @@ namespace MerPro
             if (!File.Exists(SelectFileName) || SelectFolder.Length == 0 || SelectFolder.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0)
             {
                 MessageBox.Show("Excelファイルとフォルダを指定してください。", "確認", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-                DialogResult = DialogResult.None;
                 return;
             }
             Directory.CreateDirectory(Path.Combine(DataPath, SelectFolder));
+            DialogResult = DialogResult.OK;
         }
     }
 }
