@@ -26,7 +26,7 @@ namespace Tests
         }
 
         [Fact]
-        public void DueSlotsListTheFoldersItemsAndStopTheListingsAndAreScheduledAgain()
+        public void DueSlotsOfEveryAccountRunOneATimeAndAreScheduledAgain()
         {
             MercariServer server = Stand.Mercari();
             string data = Stand.TempFolder();
@@ -37,10 +37,16 @@ namespace Tests
                 account.AutoEnabled = true;
                 account.IntervalDay = 1;
                 DateTime now = DateTime.Now;
-                account.SellTimes.Add(new Selling() { Mode = Selling.動作モード.出品, Folder = "本", SellTime = now.Hour, SellTimeMin = now.Minute, NickName = "出品" });
                 account.SellTimes.Add(new Selling() { Mode = Selling.動作モード.停止, SellTime = now.Hour, SellTimeMin = now.Minute, NickName = "停止" });
+                account.SellTimes.Add(new Selling() { Mode = Selling.動作モード.出品, Folder = "本", SellTime = now.Hour, SellTimeMin = now.Minute, NickName = "出品" });
+                Account second = Stand.Seller();
+                second.AutoEnabled = true;
+                second.IntervalDay = 1;
+                second.SellTimes.Add(new Selling() { Mode = Selling.動作モード.停止, SellTime = now.Hour, SellTimeMin = now.Minute, NickName = "停止2" });
+                form.Get<BindingList<Account>>("listAccount").Add(second);
+                Selling[] slots = account.SellTimes.Concat(second.SellTimes).ToArray();
                 form.Call("buttonSellReserve_Click", null, EventArgs.Empty);
-                Assert.Equal(2, form.Get<ListBox>("listBox1").Items.Count);
+                Assert.Equal(3, form.Get<ListBox>("listBox1").Items.Count);
                 Assert.Equal("予約中止", form.Get<Button>("buttonSellReserve").Text);
                 var seen = new System.Collections.Generic.List<string>();
                 using (Timer answer = Stand.AnswerMessageBoxes(seen))
@@ -51,13 +57,14 @@ namespace Tests
                 Assert.Equal(new[] { "予約実行中です。", "予約実行中です。" }, seen);
                 Assert.False(form.IsDisposed);
 
-                account.SellTimes.ForEach(s => s.AutoSellTime = DateTime.Now.AddSeconds(-1));
+                slots.ToList().ForEach(s => s.AutoSellTime = DateTime.Now.AddSeconds(-1));
                 form.Call("timer1_Tick", null, EventArgs.Empty);
-                Stand.Until(() => account.SellTimes.All(s => s.AutoSellTime > DateTime.Now)
+                Assert.Single(slots, s => s.AutoSellTime == DateTime.MinValue);
+                Stand.Until(() => slots.All(s => s.AutoSellTime > DateTime.Now)
                     && new[] { "backgroundWorker1", "backgroundWorker5" }.All(w => !form.Get<BackgroundWorker>(w).IsBusy));
                 Assert.Equal("stop", (string)server.Listings.Single(l => (string)l["name"] == "新しい文庫本")["status"]);
                 Assert.DoesNotContain(server.Listings, l => (string)l["status"] == "on_sale");
-                Assert.All(account.SellTimes, s => Assert.Equal(Common.GetNextTime(1, now.Hour, now.Minute), s.AutoSellTime));
+                Assert.All(slots, s => Assert.Equal(Common.GetNextTime(1, now.Hour, now.Minute), s.AutoSellTime));
 
                 form.Call("buttonSellReserve_Click", null, EventArgs.Empty);
                 Assert.Equal("予約開始", form.Get<Button>("buttonSellReserve").Text);

@@ -783,9 +783,9 @@ namespace MerPro
 										  this.toolStripStatusLabel1.Text = string.Format("{0}の自動停止を実行", current.Email);
 										  this.backgroundWorker5.RunWorkerAsync(current);
 									  }
-									  // Only one slot per account is started per tick; later due
-									  // slots wait for a later tick.
-									  break;
+									  // Only one slot is started per tick; the other due slots, of
+									  // any account, wait for a later tick.
+									  return;
 								  }
 							  }
 						  }
