@@ -1,6 +1,8 @@
 using System.IO;
 using System.Linq;
 using MerPro;
+using Newtonsoft.Json.Linq;
+using Stubs;
 using Xunit;
 
 namespace Tests
@@ -26,7 +28,7 @@ namespace Tests
         [Fact]
         public void LoginChecksThePasswordEachTimeUntilItSucceeds()
         {
-            Stand.Mercari();
+            MercariServer server = Stand.Mercari();
             Account account = LoggedIn();
             Assert.Equal("100001", account.SellerId);
             Assert.Equal("出品テスト", account.SellerName);
@@ -35,6 +37,10 @@ namespace Tests
             Assert.Equal("メールアドレスまたはパスワードが正しくありません。", MercariApi.Login(wrong));
             Assert.Equal("メールアドレスまたはパスワードが正しくありません。", MercariApi.Login(wrong));
             Assert.Equal("", wrong.SellerId);
+            server.Get<JObject>("seller")["password"] = "p+ss&w%rd=1";
+            Account odd = Stand.Seller();
+            odd.Password = "p+ss&w%rd=1";
+            Assert.Equal("OK", MercariApi.Login(odd));
         }
 
         [Fact]

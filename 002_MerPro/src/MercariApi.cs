@@ -76,7 +76,7 @@ namespace MerPro
                     // A new random 32-character value is sent with each sign-in attempt.
                     string iv_cert = MercariApi.randomString(32);
                     params1.Add("iv_cert", iv_cert);
-                    params1.Add("password", account.Password);
+                    params1.Add("password", Uri.EscapeDataString(account.Password));
                     params1.Add("revert", "check");
                     url = string.Format("https://api.mercari.jp/users/login?_access_token={0}&_global_access_token={1}", account.AccessToken, account.GlobalAccessToken);
                     body = post(url, params1);
