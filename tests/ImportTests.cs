@@ -56,13 +56,15 @@ namespace Tests
             string data = Stand.TempFolder();
             string folder = Stand.TempFolder();
             Stand.Picture(folder, "a.png");
+            File.WriteAllText(Path.Combine(folder, "bad.png"), "no picture");
             string file = Sheet(folder,
                 Row("○", "文庫本 5冊", "文学/小説", "600", "a.png"),
                 Row("×", "在庫なし", "文学/小説", "600", "a.png"),
                 Row("○", new string('長', 41), "文学/小説", "600", "a.png"),
                 Row("○", "安い本", "漫画", "200", "a.png"),
                 Row("○", "不明な本", "不明", "600", "a.png"),
-                Row("○", "画像なし", "漫画", "600", "none.png"));
+                Row("○", "画像なし", "漫画", "600", "none.png"),
+                Row("○", "壊れた画像", "漫画", "600", "bad.png"));
             using (MainForm form = Stand.Form(data))
             {
                 var seen = new List<string>();
@@ -75,7 +77,7 @@ namespace Tests
                 Assert.Equal(new[] { "Excelファイルとフォルダを指定してください。" }, seen);
                 Assert.True(form.Get<Button>("buttonItemEdit").Enabled && form.Get<Button>("buttonItemDelete").Enabled);
                 var items = form.Get<BindingList<MercariItem>>("listMercari");
-                Assert.Equal(new[] { "文庫本 5冊", new string('長', 41), "安い本", "不明な本", "画像なし" }, items.Select(i => i.Name));
+                Assert.Equal(new[] { "文庫本 5冊", new string('長', 41), "安い本", "不明な本", "画像なし", "壊れた画像" }, items.Select(i => i.Name));
                 Assert.Equal("", items[0].Message);
                 Assert.Equal("211", items[0].CategoryId);
                 Assert.Equal(Path.Combine(data, "本"), Path.GetDirectoryName(items[0].Image1));
@@ -83,7 +85,8 @@ namespace Tests
                 Assert.Equal("商品名は40文字以内です。\r\n", items[1].Message);
                 Assert.Equal("価格が安すぎます。\r\n", items[2].Message);
                 Assert.Equal("カテゴリIDが見つかりません。\r\n", items[3].Message);
-                Assert.Equal("画像1が見つかりません。\r\n", items[4].Message);
+                Assert.Equal("画像1がありません。\r\n画像1が見つかりません。\r\n", items[4].Message);
+                Assert.Equal("画像が変換できません。\r\n", items[5].Message);
 
                 form.Get<TabControl>("tabControl1").SelectedIndex = 1;
                 form.Get<TabControl>("tabControl1").SelectedIndex = 0;
@@ -105,7 +108,7 @@ namespace Tests
             {
                 Assert.Equal("本", form.Get<ComboBox>("comboFolder").Text);
                 var items = form.Get<BindingList<MercariItem>>("listMercari");
-                Assert.Equal(new[] { "文庫本 5冊", new string('長', 41), "安い本" }, items.Select(i => i.Name));
+                Assert.Equal(new[] { "文庫本 5冊", new string('長', 41), "安い本", "壊れた画像" }, items.Select(i => i.Name));
                 Assert.Equal(450, items[2].Price);
                 Assert.All(items, i => Assert.False(i.Selected));
             }

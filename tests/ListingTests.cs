@@ -65,6 +65,13 @@ namespace Tests
                     Stand.Until(() => seen.Count == 4);
                 }
                 Assert.Equal("既に出品中の商品があります。", seen[3]);
+
+                using (Timer answer = Stand.AnswerMessageBoxes(seen))
+                {
+                    form.Get<Button>("buttonSellNow").Text = "中止";
+                    form.Call("backgroundWorker1_RunWorkerCompleted", null, new RunWorkerCompletedEventArgs(null, new System.Net.WebException("切断"), false));
+                }
+                Assert.Equal("今すぐ出品", form.Get<Button>("buttonSellNow").Text);
             }
         }
 

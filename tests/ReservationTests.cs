@@ -26,7 +26,7 @@ namespace Tests
         }
 
         [Fact]
-        public void DueSlotsOfEveryAccountRunOneATimeAndAreScheduledAgain()
+        public void DueSlotsOfEveryAccountRunOneATimeAndAreScheduledAgainEvenWhenTheLoginIsRefused()
         {
             MercariServer server = Stand.Mercari();
             string data = Stand.TempFolder();
@@ -44,9 +44,16 @@ namespace Tests
                 second.IntervalDay = 1;
                 second.SellTimes.Add(new Selling() { Mode = Selling.動作モード.停止, SellTime = now.Hour, SellTimeMin = now.Minute, NickName = "停止2" });
                 form.Get<BindingList<Account>>("listAccount").Add(second);
-                Selling[] slots = account.SellTimes.Concat(second.SellTimes).ToArray();
+                Account refused = Stand.Seller();
+                refused.Password = "wrong";
+                refused.AutoEnabled = true;
+                refused.IntervalDay = 1;
+                refused.SellTimes.Add(new Selling() { Mode = Selling.動作モード.出品, Folder = "本", SellTime = now.Hour, SellTimeMin = now.Minute, NickName = "出品3" });
+                refused.SellTimes.Add(new Selling() { Mode = Selling.動作モード.削除, SellTime = now.Hour, SellTimeMin = now.Minute, NickName = "削除3" });
+                form.Get<BindingList<Account>>("listAccount").Add(refused);
+                Selling[] slots = account.SellTimes.Concat(second.SellTimes).Concat(refused.SellTimes).ToArray();
                 form.Call("buttonSellReserve_Click", null, EventArgs.Empty);
-                Assert.Equal(3, form.Get<ListBox>("listBox1").Items.Count);
+                Assert.Equal(5, form.Get<ListBox>("listBox1").Items.Count);
                 Assert.Equal("予約中止", form.Get<Button>("buttonSellReserve").Text);
                 var seen = new System.Collections.Generic.List<string>();
                 using (Timer answer = Stand.AnswerMessageBoxes(seen))
@@ -61,7 +68,7 @@ namespace Tests
                 form.Call("timer1_Tick", null, EventArgs.Empty);
                 Assert.Single(slots, s => s.AutoSellTime == DateTime.MinValue);
                 Stand.Until(() => slots.All(s => s.AutoSellTime > DateTime.Now)
-                    && new[] { "backgroundWorker1", "backgroundWorker5" }.All(w => !form.Get<BackgroundWorker>(w).IsBusy));
+                    && new[] { "backgroundWorker1", "backgroundWorker2", "backgroundWorker5" }.All(w => !form.Get<BackgroundWorker>(w).IsBusy));
                 Assert.Equal("stop", (string)server.Listings.Single(l => (string)l["name"] == "新しい文庫本")["status"]);
                 Assert.DoesNotContain(server.Listings, l => (string)l["status"] == "on_sale");
                 Assert.All(slots, s => Assert.Equal(Common.GetNextTime(1, now.Hour, now.Minute), s.AutoSellTime));

@@ -41,8 +41,13 @@ namespace MerPro
             }
             catch (Exception e)
             {
-                // Execution continues to the parse below with jsonText unchanged.
                 Log.Logger.Error(e.Message);
+            }
+
+            // A failed download leaves jsonText empty, so the list stays unchanged.
+            if (string.IsNullOrEmpty(jsonText))
+            {
+                return;
             }
 
             //Dynamic Jsonに変換

@@ -28,6 +28,10 @@ namespace MerPro
                 Log.Logger.Error(ex.Message);
             }
 
+            // A failed download leaves file_content empty, so the list stays unchanged.
+            if (string.IsNullOrEmpty(file_content)) {
+                return;
+            }
             dynamic result = DynamicJson.Parse(file_content, Encoding.UTF8);
             if (result != null) {
                 // The list is cleared only after parsing gives a result, and each row is added on
@@ -134,8 +138,11 @@ namespace MerPro
         }
         private bool checkMercari(ref MercariItem mercari, bool newer) {
             bool ret = true;
-            // Message is rebuilt on every call, so repeated checks don't pile up old findings.
-            mercari.Message = "";
+            // An existing row's Message is rebuilt on every call, so repeated checks don't pile up
+            // old findings; a new row keeps what the import found of its pictures.
+            if (!newer) {
+                mercari.Message = "";
+            }
             // Length counts UTF-16 characters, so a 40-character Japanese title passes and a
             // 41-character one fails.
             if (mercari.Name.Length > 40) {
@@ -331,8 +338,11 @@ namespace MerPro
                                         item.Image1 = file;
                                         // Only the first image is also loaded as the item's
                                         // preview Image.
-                                        using (System.IO.FileStream stream = new System.IO.FileStream(item.Image1, System.IO.FileMode.Open)) {
-                                            item.Image = Image.FromStream(stream);
+                                        // A copy is kept, since an image read from a stream needs
+                                        // that stream open for as long as it is drawn or saved.
+                                        using (System.IO.FileStream stream = new System.IO.FileStream(item.Image1, System.IO.FileMode.Open))
+                                        using (Image image = Image.FromStream(stream)) {
+                                            item.Image = new Bitmap(image);
                                         }
                                     } else {
                                         item.Message += "画像が変換できません。\r\n";

@@ -113,12 +113,16 @@ namespace MerPro
                     else
                     {
                         this.Invoke(new SetStatusLabelProp(setStatusLabel), new Object[] { "ログイン失敗(" + login + ")", "", 0, 0 }); //CancelAsyncの速度に問題があるので
+                        // Still handed back, so a scheduled run's cleared slots get their next time.
+                        e.Result = account;
                         return;
                     }
                 }
                 catch (Exception ex)
                 {
                     Log.Logger.Error(ex.Message);
+                    e.Result = account;
+                    return;
                 }
 
                 account.Logs.Add("出品一覧取得");
@@ -385,9 +389,9 @@ namespace MerPro
 				  }
 				  else
 				  {
-					  // Result is read only when not cancelled, because
-					  // RunWorkerCompletedEventArgs.Result throws when Cancelled is true.
-					  account = (e.Result as Account);
+					  // Result is read only when not cancelled and without an error, because
+					  // RunWorkerCompletedEventArgs.Result throws in either case.
+					  account = e.Error == null ? (e.Result as Account) : null;
 					  message = string.Format("全ての出品を終了しました。\r\n成功:{0:0}件 失敗:{1:0}件", this.出品OK, this.出品NG);
 					  Log.Logger.Info(message.Replace("\r\n", ""));
 				  }
@@ -451,12 +455,15 @@ namespace MerPro
 								  0, 
 								  0
 							  });
+							  e.Result = account;
 							  return;
 						  }
 					  }
 					  catch (Exception ex)
 					  {
 						  Log.Logger.Error(ex.Message);
+						  e.Result = account;
+						  return;
 					  }
 					  account.Logs.Add("出品一覧取得");
 					  base.Invoke(new MainForm.SetStatusLabelProp(this.setStatusLabel), new object[]

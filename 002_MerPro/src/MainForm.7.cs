@@ -148,9 +148,18 @@ namespace MerPro
             List<MercariItem> items = Common.Load<List<MercariItem>>(Path.Combine(currentPath, Common.ItemFile));
             foreach (MercariItem item in items.Where(i => File.Exists(i.Image1)))
             {
-                using (var stream = new FileStream(item.Image1, FileMode.Open))
+                // A first picture that the import could not convert is no picture: that item has no preview.
+                try
                 {
-                    item.Image = System.Drawing.Image.FromStream(stream);
+                    using (var stream = new FileStream(item.Image1, FileMode.Open))
+                    using (var image = System.Drawing.Image.FromStream(stream))
+                    {
+                        item.Image = new System.Drawing.Bitmap(image);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    Log.Logger.Error(item.Image1 + ": " + ex.Message);
                 }
             }
             return items;
@@ -346,6 +355,7 @@ namespace MerPro
             if (login != "OK")
             {
                 setStatus("ログイン失敗(" + login + ")", 0, 0);
+                e.Result = account;
                 return;
             }
             setStatus("ログイン成功", 0, 0);

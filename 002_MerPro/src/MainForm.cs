@@ -29,6 +29,8 @@ namespace MerPro {
                 Log.Logger.Error(ex.Message);
             }
 
+            // A failed download leaves result empty, so the list stays unchanged.
+            if (string.IsNullOrEmpty(result)) return;
             var brandsJson = Codeplex.Data.DynamicJson.Parse(result, Encoding.UTF8);
             if (brandsJson == null) return;
             foreach (var brands in brandsJson) {
@@ -62,6 +64,7 @@ namespace MerPro {
                 Log.Logger.Error(ex.Message);
             }
 
+            if (string.IsNullOrEmpty(result)) return;
             var areasJson = Codeplex.Data.DynamicJson.Parse(result, Encoding.UTF8);
             if (areasJson == null) return;
             foreach (var areas in areasJson) {
@@ -85,6 +88,7 @@ namespace MerPro {
                 Log.Logger.Error(ex.Message);
             }
 
+            if (string.IsNullOrEmpty(result)) return;
             var areasJson = Codeplex.Data.DynamicJson.Parse(result, Encoding.UTF8);
             if (areasJson == null) return;
             // Cleared only after parsing returns a result, so repeated calls replace the list
