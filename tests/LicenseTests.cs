@@ -50,11 +50,11 @@ namespace Tests
             if (macs.Length > 0) Assert.Equal(macs.Last(), License.getMac());
             Assert.Matches("^([0-9A-F]{2})+$", License.GetHardwareUnique());
 
-            var ipv4 = NetworkInterface.GetAllNetworkInterfaces().SelectMany(n => n.GetIPProperties().UnicastAddresses)
-                .Where(a => a.Address.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork).Select(a => a.Address).ToList();
+            var addresses = NetworkInterface.GetAllNetworkInterfaces().SelectMany(n => n.GetIPProperties().UnicastAddresses)
+                .Select(a => a.Address.ToString().Split('%')[0]).ToList();
             foreach (IPAddress2 ip in IPAddress2.GetIPAddress())
             {
-                Assert.Contains(ip.Address, ipv4);
+                Assert.Contains(ip.Address.ToString(), addresses);
                 Assert.Contains(BitConverter.ToString(ip.MacAddress).ToLowerInvariant(), macs);
                 Assert.StartsWith(ip.Address + "/" + ip.Subnet + "\t", ip.ToString());
                 byte[] address = ip.Address.GetAddressBytes(), mask = ip.Subnet.GetAddressBytes();

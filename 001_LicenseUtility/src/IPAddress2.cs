@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using System.Management;
 using System.Collections;
+using System.Linq;
 using System.Net;
 
 namespace LicenseUtility {
@@ -67,11 +68,18 @@ namespace LicenseUtility {
                 IEnumerator sb_enu = subNetmask.GetEnumerator();
                 while(ip_enu.MoveNext() && sb_enu.MoveNext()){
                     System.Net.IPAddress ip = System.Net.IPAddress.Parse(ip_enu.Current.ToString());
-                    System.Net.IPAddress sb = System.Net.IPAddress.Parse(sb_enu.Current.ToString());
+                    string subnet = sb_enu.Current.ToString();
+                    // An IPv6 entry's subnet is its prefix length, such as "64": it becomes a 16-byte mask.
+                    System.Net.IPAddress sb = ip.AddressFamily != System.Net.Sockets.AddressFamily.InterNetworkV6 ? System.Net.IPAddress.Parse(subnet)
+                        : new System.Net.IPAddress(Enumerable.Range(0, 16).Select(i => (byte)(0xFF00 >> Math.Min(8, Math.Max(0, int.Parse(subnet) - 8 * i)))).ToArray());
                     IPAddress2 a = new IPAddress2(ip, sb, Description, macAddress);
                     ret.Add(a);
                 }
+                mo.Dispose();
             }
+            moReturn2.Dispose();
+            moReturn.Dispose();
+            mc.Dispose();
             return (IPAddress2[])ret.ToArray(typeof(IPAddress2));
         }
 
@@ -80,9 +88,13 @@ namespace LicenseUtility {
         /// </summary>
         public IPAddress GetBroadcastAddress()
         {
-            uint ip = BitConverter.ToUInt32(Address.GetAddressBytes(), 0);
-            uint sb = BitConverter.ToUInt32(Subnet.GetAddressBytes(), 0);
-            uint an = ip | (sb ^ uint.MaxValue);
+            // Byte by byte, so an IPv6 address and its mask are read whole as well.
+            byte[] an = Address.GetAddressBytes();
+            byte[] sb = Subnet.GetAddressBytes();
+            for (int i = 0; i < an.Length; i++)
+            {
+                an[i] |= (byte)(sb[i] ^ byte.MaxValue);
+            }
             return new IPAddress(an);
         }
     }

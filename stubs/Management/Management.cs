@@ -30,7 +30,7 @@ namespace System.Management
         public object Value { get; internal set; }
     }
 
-    public class ManagementObject
+    public class ManagementObject : IDisposable
     {
         private readonly Dictionary<string, object> properties;
 
@@ -58,28 +58,33 @@ namespace System.Management
         {
             get { return properties.Select(p => new PropertyData() { Name = p.Key, Value = p.Value }); }
         }
+
+        public void Dispose() { }
     }
 
-    public class ManagementObjectCollection : IEnumerable
+    public class ManagementObjectCollection : IEnumerable, IDisposable
     {
         private readonly List<ManagementObject> objects;
         internal ManagementObjectCollection(List<ManagementObject> objects) { this.objects = objects; }
         public IEnumerator GetEnumerator() { return objects.GetEnumerator(); }
+        public void Dispose() { }
     }
 
-    public class ManagementObjectSearcher
+    public class ManagementObjectSearcher : IDisposable
     {
         private readonly string query;
         public ManagementObjectSearcher(string query) { this.query = query; }
         public ManagementObjectSearcher(ManagementScope scope, ObjectQuery query) { this.query = query.QueryString; }
         public ManagementObjectCollection Get() { return new ManagementObjectCollection(Machine.Instances(query.Split(' ').SkipWhile(w => w != "from").ElementAtOrDefault(1))); }
+        public void Dispose() { }
     }
 
-    public class ManagementClass
+    public class ManagementClass : IDisposable
     {
         private readonly string name;
         public ManagementClass(string name) { this.name = name; }
         public ManagementObjectCollection GetInstances() { return new ManagementObjectCollection(Machine.Instances(name)); }
+        public void Dispose() { }
     }
 
     public class ManagementException : Exception
@@ -100,13 +105,15 @@ namespace System.Management
                     {
                         byte[] mac = nic.GetPhysicalAddress().GetAddressBytes();
                         var ipv4 = nic.GetIPProperties().UnicastAddresses.Where(a => a.Address.AddressFamily == AddressFamily.InterNetwork).ToList();
+                        // IPv6 addresses follow, with their prefix lengths as subnets, as WMI gives them.
+                        var ipv6 = inet6().Where(f => f[5] == nic.Name).ToList();
                         if (mac.Length != 6 || ipv4.Count == 0) continue;
                         list.Add(new ManagementObject(new Dictionary<string, object>
                         {
                             { "Description", nic.Description },
                             { "MACAddress", string.Join(":", mac.Select(b => b.ToString("X2"))) },
-                            { "IPAddress", ipv4.Select(a => a.Address.ToString()).ToArray() },
-                            { "IPSubnet", ipv4.Select(a => a.IPv4Mask.ToString()).ToArray() },
+                            { "IPAddress", ipv4.Select(a => a.Address.ToString()).Concat(ipv6.Select(f => new System.Net.IPAddress(Enumerable.Range(0, 16).Select(i => Convert.ToByte(f[0].Substring(2 * i, 2), 16)).ToArray()).ToString())).ToArray() },
+                            { "IPSubnet", ipv4.Select(a => a.IPv4Mask.ToString()).Concat(ipv6.Select(f => Convert.ToInt32(f[2], 16).ToString())).ToArray() },
                         }));
                     }
                     break;
@@ -118,6 +125,12 @@ namespace System.Management
                     break;
             }
             return list;
+        }
+
+        /// <summary>The fields of /proc/net/if_inet6 (address, index, prefix length, scope, flags, device), since Mono gives no prefix length.</summary>
+        private static List<string[]> inet6()
+        {
+            return File.Exists("/proc/net/if_inet6") ? File.ReadAllLines("/proc/net/if_inet6").Select(l => l.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)).ToList() : new List<string[]>();
         }
 
         private static string read(string file)
