@@ -101,12 +101,13 @@ namespace System.Management
             switch (wmiClass)
             {
                 case "Win32_NetworkAdapterConfiguration":
+                    List<string[]> inet6Fields = inet6();
                     foreach (NetworkInterface nic in NetworkInterface.GetAllNetworkInterfaces())
                     {
                         byte[] mac = nic.GetPhysicalAddress().GetAddressBytes();
                         var ipv4 = nic.GetIPProperties().UnicastAddresses.Where(a => a.Address.AddressFamily == AddressFamily.InterNetwork).ToList();
                         // IPv6 addresses follow, with their prefix lengths as subnets, as WMI gives them.
-                        var ipv6 = inet6().Where(f => f[5] == nic.Name).ToList();
+                        var ipv6 = inet6Fields.Where(f => f[5] == nic.Name).ToList();
                         if (mac.Length != 6 || ipv4.Count == 0) continue;
                         list.Add(new ManagementObject(new Dictionary<string, object>
                         {
