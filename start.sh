@@ -12,10 +12,10 @@ if [ "$1" = license ]; then
   mono $stubs license 18081 & stub=$!
   trap 'kill $stub' EXIT
   sleep 1
-  mono 001_LicenseUtility/example/bin/Release/net48/LicenseExample.exe "${2:-user@example.com}" "${3:-1}"
+  mono LicenseUtility/example/bin/Release/net48/LicenseExample.exe "${2:-user@example.com}" "${3:-1}"
   exit
 fi
-out=002_MerPro/bin/Release/net48
+out=MerPro/bin/Release/net48
 sed -i 's|key="MercariServer" value="[^"]*"|key="MercariServer" value="http://127.0.0.1:18080"|' $out/MerPro.exe.config
 mono $stubs mercari 18080 & stub=$!
 trap 'kill $stub' EXIT
