@@ -39,7 +39,7 @@ namespace MerPro
         /// area, duration, price, pictures 1-4 and an optional fee. Relative picture paths are
         /// taken from the sheet's folder.
         /// </summary>
-        public static List<MercariItem> openExcel3(string file, int sheetIndex)
+        public static List<MercariItem> openExcel(string file, int sheetIndex)
         {
             var list = new List<MercariItem>();
             var formatter = new DataFormatter();

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 namespace MerPro
 {
-    /// <summary>Edits one prepared item; the masters it is handed are the choices. OK writes the fields, with the chosen category's and size's ids, back to Mercai.</summary>
+    /// <summary>Edits one prepared item; the masters it is handed are the choices. OK writes the fields, with the chosen category's and size's ids, back to Mercari.</summary>
     public class DetailForm : Form
     {
         private MercariItem mercari;
@@ -59,7 +59,7 @@ namespace MerPro
         public ShippingArea[] ShippingAreas { get; set; }
         public ShippingDuration[] ShippingDurations { get; set; }
 
-        public MercariItem Mercai
+        public MercariItem Mercari
         {
             get { return mercari; }
             set

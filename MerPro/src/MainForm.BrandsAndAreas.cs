@@ -33,16 +33,16 @@ namespace MerPro {
             if (string.IsNullOrEmpty(result)) return;
             var brandsJson = Codeplex.Data.DynamicJson.Parse(result, Encoding.UTF8);
             if (brandsJson == null) return;
-            foreach (var brands in brandsJson) {
+            foreach (var entry in brandsJson) {
                 try {
                     // The brand list is a JSON object, so each item is a key/value pair and the
                     // brand record is its value. The area list, by contrast, is iterated directly.
-                    var id = brands.Value;
+                    var brand = entry.Value;
                     listBrand.Add(new Brand() {
-                        Id = (int)id.id,
-                        NameJa = (string)id.name_ja,
-                        NameEn = (string)id.name_en,
-                        IsDeleted = (string)id.is_deleted,
+                        Id = (int)brand.id,
+                        NameJa = (string)brand.name_ja,
+                        NameEn = (string)brand.name_en,
+                        IsDeleted = (string)brand.is_deleted,
                     });
                 }
                 catch (Exception ex) {
@@ -65,11 +65,11 @@ namespace MerPro {
             }
 
             if (string.IsNullOrEmpty(result)) return;
-            var areasJson = Codeplex.Data.DynamicJson.Parse(result, Encoding.UTF8);
-            if (areasJson == null) return;
-            foreach (var areas in areasJson) {
+            var groupsJson = Codeplex.Data.DynamicJson.Parse(result, Encoding.UTF8);
+            if (groupsJson == null) return;
+            foreach (var entry in groupsJson) {
                 try {
-                    var id = areas.Value;
+                    var relation = entry.Value;
                 } catch (Exception ex) {
                     Log.Logger.Error(ex.Message);
                 }
@@ -94,14 +94,14 @@ namespace MerPro {
             // Cleared only after parsing returns a result, so repeated calls replace the list
             // instead of appending to it.
             listShippingArea.Clear();
-            foreach (var areas in areasJson) {
+            foreach (var area in areasJson) {
                 try {
                     // Each entry has its own try, so an entry with a missing or mistyped field is
                     // logged and skipped while the rest still load.
                     listShippingArea.Add(new ShippingArea() {
-                        Id = (int)areas.id,
-                        Name = (string)areas.name,
-                        AreaGroupId = (int)areas.area_group_id,
+                        Id = (int)area.id,
+                        Name = (string)area.name,
+                        AreaGroupId = (int)area.area_group_id,
                     });
                 } catch (Exception ex) {
                     Log.Logger.Error(ex.Message);

@@ -61,25 +61,25 @@ namespace MerPro
                 listCategory.Clear();
 
                 //全カテゴリを解析
-                foreach (dynamic key in json)
+                foreach (dynamic entry in json)
                 {
                     // A bad entry is logged and skipped; the other entries are still read.
                     try
                     {
-                        // "id"取り出し
-                        dynamic id = key.Value;
+                        // idごとの値を取り出し
+                        dynamic category = entry.Value;
                         Category data = new Category();
-                        data.Id = (int)id.id;
-                        data.Created = DateTime.Parse(id.created);
-                        data.Updated = DateTime.Parse(id.updated);
-                        data.Name = (string)id.name;
-                        data.DisplayOrder = (string)id.display_order;
-                        data.Level = (string)id.level;
-                        data.ParentId = (string)id.parent_id;
-                        data.ItemSizeGroupId = (string)id.item_size_group_id;
-                        data.ItemBrandGroupId = (string)id.item_brand_group_id;
-                        data.TabOrder = (string)id.tab_order;
-                        data.IsDeleted = (string)id.is_deleted;
+                        data.Id = (int)category.id;
+                        data.Created = DateTime.Parse(category.created);
+                        data.Updated = DateTime.Parse(category.updated);
+                        data.Name = (string)category.name;
+                        data.DisplayOrder = (string)category.display_order;
+                        data.Level = (string)category.level;
+                        data.ParentId = (string)category.parent_id;
+                        data.ItemSizeGroupId = (string)category.item_size_group_id;
+                        data.ItemBrandGroupId = (string)category.item_brand_group_id;
+                        data.TabOrder = (string)category.tab_order;
+                        data.IsDeleted = (string)category.is_deleted;
                         // Added only after every field converts, so no half-filled Category enters
                         // the list.
                         listCategory.Add(data);

@@ -19,7 +19,7 @@ namespace MerPro
         {            
             var apiUrl = "https://www.mercari.com/jp/masters/item_conditions/ja_JP.json";
 
-            string html = "";
+            string jsonText = "";
             try
             {
                 /* Webから読み込んだデータの取得 */
@@ -27,7 +27,7 @@ namespace MerPro
                 {
                     byte[] array = client.DownloadData(apiUrl);
                     // Always decoded as UTF-8, whatever the response declares.
-                    html = Encoding.UTF8.GetString(array);
+                    jsonText = Encoding.UTF8.GetString(array);
                 }
                 Log.Logger.Info(apiUrl);
             }
@@ -36,13 +36,13 @@ namespace MerPro
                 Log.Logger.Error(x.Message);
             }
 
-            // A failed download leaves html empty, so the list stays unchanged.
-            if (string.IsNullOrEmpty(html))
+            // A failed download leaves jsonText empty, so the list stays unchanged.
+            if (string.IsNullOrEmpty(jsonText))
             {
                 return;
             }
 
-            dynamic data = DynamicJson.Parse(html, Encoding.UTF8);
+            dynamic data = DynamicJson.Parse(jsonText, Encoding.UTF8);
             if (data != null)
             {
                 // Cleared only after a non-empty download has parsed, so a failed fetch keeps the

@@ -37,10 +37,10 @@ namespace MerPro
                         f.ShippingPayers = this.listShippingPayer.ToArray();
                         f.ShippingAreas = this.listShippingArea.ToArray();
                         f.ShippingDurations = this.listShippingDuration.ToArray();
-                        f.Mercai = mercari;
+                        f.Mercari = mercari;
                         if (f.ShowDialog() == DialogResult.OK)
                         {
-                            mercari = f.Mercai;
+                            mercari = f.Mercari;
                             this.checkMercari(ref mercari, false);
                             this.saveMercari();
                             // Deselected only when the edit is accepted; a cancelled dialog keeps
@@ -165,11 +165,11 @@ namespace MerPro
                         ItemSizeId = this.getItemSizeId(m),
                         BrandId = this.getBrandId(m),
                         BrandName = m.BrandName,
-                        ItemCondition = this.getCondition(m),
-                        ShippingPayer = this.getShippingPayer(m),
-                        ShippingMethod = this.getShippingMethod(m),
-                        ShippingFromArea = this.getShippingArea(m),
-                        ShippingDuration = this.getShippingDuration(m),
+                        ItemCondition = this.getConditionId(m),
+                        ShippingPayer = this.getShippingPayerId(m),
+                        ShippingMethod = this.getShippingMethodId(m),
+                        ShippingFromArea = this.getShippingAreaId(m),
+                        ShippingDuration = this.getShippingDurationId(m),
                         Price = m.Price,
                         SalesFee = m.SalesFee == 0 ? Common.getSalesFee(m, true) : m.SalesFee,
                         Image1 = m.Image1,
@@ -333,8 +333,8 @@ namespace MerPro
 				  {
 					  sec = 60;
 				  }
-				  DateTime 待機開始時刻 = DateTime.Now.AddSeconds(sec);
-				  while (待機開始時刻 > DateTime.Now)
+				  DateTime 待機終了時刻 = DateTime.Now.AddSeconds(sec);
+				  while (待機終了時刻 > DateTime.Now)
 				  {
 					  if (this.backgroundWorker1.CancellationPending)
 					  {
@@ -419,8 +419,8 @@ namespace MerPro
 
         private void backgroundWorker2_DoWork(object sender, DoWorkEventArgs e)
         {
-				  bool flag = false;
-				  bool flag2 = false;
+				  bool skipCommented = false;
+				  bool skipLiked = false;
 				  List<MercariItem> list = new List<MercariItem>();
 				  Account account = e.Argument as Account;
 				  if (account != null)
@@ -435,8 +435,8 @@ namespace MerPro
 					  account.Logs.Add("ログイン");
 					  try
 					  {
-						  string text = MercariApi.Login(account);
-						  if (text == "OK")
+						  string login = MercariApi.Login(account);
+						  if (login == "OK")
 						  {
 							  base.Invoke(new MainForm.SetStatusLabelProp(this.setStatusLabel), new object[]
 							  {
@@ -450,7 +450,7 @@ namespace MerPro
 						  {
 							  base.Invoke(new MainForm.SetStatusLabelProp(this.setStatusLabel), new object[]
 							  {
-								  "ログイン失敗(" + text + ")", 
+								  "ログイン失敗(" + login + ")", 
 								  "", 
 								  0, 
 								  0
@@ -482,8 +482,8 @@ namespace MerPro
 						  0
 					  });
 					  list = account.Sells;
-					  flag = account.DeleteSkipComment;
-					  flag2 = account.DeleteSkipLike;
+					  skipCommented = account.DeleteSkipComment;
+					  skipLiked = account.DeleteSkipLike;
 				  }
 				  else
 				  {
@@ -504,7 +504,7 @@ namespace MerPro
 						  // Comments are checked before likes, so an item with both is reported as
 						  // having comments. Skipped items advance the count but do not call
 						  // ReportProgress.
-						  if (flag && current.num_comments > 0)
+						  if (skipCommented && current.num_comments > 0)
 						  {
 							  base.Invoke(new MainForm.SetStatusLabelProp(this.setStatusLabel), new object[]
 							  {
@@ -515,7 +515,7 @@ namespace MerPro
 							  });
 							  id++;
 						  }
-						  else if (flag2 && current.num_likes > 0)
+						  else if (skipLiked && current.num_likes > 0)
 						  {
 							  base.Invoke(new MainForm.SetStatusLabelProp(this.setStatusLabel), new object[]
 							  {
@@ -535,22 +535,22 @@ namespace MerPro
 								  id + 1, 
 								  list.Count
 							  });
-							  string text2 = "";
+							  string result = "";
 							  if (MercariApi.Cancel(account, current.Id))
 							  {
-								  text2 = "成功";
+								  result = "成功";
 							  }
 							  else
 							  {
-								  text2 = "失敗";
+								  result = "失敗";
 							  }
 							  if (account != null)
 							  {
-								  account.Logs.Add(string.Format("{0}を削除:{1}", current.Name, text2));
+								  account.Logs.Add(string.Format("{0}を削除:{1}", current.Name, result));
 							  }
 							  base.Invoke(new MainForm.SetStatusLabelProp(this.setStatusLabel), new object[]
 							  {
-								  current.Name + "の削除完了(" + text2 + ")", 
+								  current.Name + "の削除完了(" + result + ")", 
 								  "", 
 								  id + 1, 
 								  list.Count
@@ -653,7 +653,7 @@ namespace MerPro
 							  }
 						  }
 						  this.currentAccount.Items.Clear();
-						  bool flag = false;
+						  bool alreadySelling = false;
 						  using (IEnumerator<MercariItem> enumerator = listMercari.GetEnumerator())
 						  {
 							  while (enumerator.MoveNext())
@@ -669,7 +669,7 @@ namespace MerPro
 									  }
 									  else
 									  {
-										  flag = true;
+										  alreadySelling = true;
 									  }
 								  }
 							  }
@@ -684,7 +684,7 @@ namespace MerPro
 							  this.backgroundWorker1.RunWorkerAsync(this.currentAccount);
 							  return;
 						  }
-						  if (flag)
+						  if (alreadySelling)
 						  {
 							  MessageBox.Show("既に出品中の商品があります。", "確認", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 							  return;
@@ -722,7 +722,7 @@ namespace MerPro
 				  // The first schedule uses 0 as the day interval. The list box shows every slot
 				  // sorted by its next run time.
 				  this.listBox1.Items.Clear();
-            List<Selling> from = new List<Selling>();
+            List<Selling> slots = new List<Selling>();
             for (int i = 0; i < listAccount.Count; i++)
 				  {
 					  if (this.listAccount[i].AutoEnabled)
@@ -730,11 +730,11 @@ namespace MerPro
 						  for (int j = 0; j < this.listAccount[i].SellTimes.Count; j++)
 						  {
 							  this.listAccount[i].SellTimes[j].AutoSellTime = Common.GetNextTime(0, this.listAccount[i].SellTimes[j].SellTime, this.listAccount[i].SellTimes[j].SellTimeMin);
-							  from.Add(this.listAccount[i].SellTimes[j]);
+							  slots.Add(this.listAccount[i].SellTimes[j]);
 						  }
 					  }
 				  }
-            foreach (Selling item in from.OrderBy(i => i.AutoSellTime))
+            foreach (Selling item in slots.OrderBy(i => i.AutoSellTime))
 				  {
 					  this.listBox1.Items.Add(string.Format("{0} {1} {2}", item.NickName, item.Mode, item.str動作時刻));
 				  }
@@ -820,16 +820,16 @@ namespace MerPro
 						  }
 						  // Centres the checkbox in a 100x100 bitmap, clamped at 0. For example, a
 						  // 15x14 checkbox is drawn at (42, 43).
-						  Point empty = new Point((bitmap.Width - this.checkBoxAll1.Width) / 2, (bitmap.Height - this.checkBoxAll1.Height) / 2);
-						  if (empty.X < 0)
+						  Point location = new Point((bitmap.Width - this.checkBoxAll1.Width) / 2, (bitmap.Height - this.checkBoxAll1.Height) / 2);
+						  if (location.X < 0)
 						  {
-							  empty.X = 0;
+							  location.X = 0;
 						  }
-						  if (empty.Y < 0)
+						  if (location.Y < 0)
 						  {
-							  empty.Y = 0;
+							  location.Y = 0;
 						  }
-						  this.checkBoxAll1.DrawToBitmap(bitmap, new Rectangle(empty.X, empty.Y, bitmap.Width, bitmap.Height));
+						  this.checkBoxAll1.DrawToBitmap(bitmap, new Rectangle(location.X, location.Y, bitmap.Width, bitmap.Height));
 						  int x = (e.CellBounds.Width - bitmap.Width) / 2;
 						  int y = (e.CellBounds.Height - bitmap.Height) / 2;
 						  Point point = new Point(e.CellBounds.Left + x, e.CellBounds.Top + y);

@@ -40,15 +40,15 @@ namespace MerPro
                 listShippingPayer.Clear();
                 foreach (dynamic row in result) {
                     try {
-                        ShippingPayer status = new ShippingPayer();
+                        ShippingPayer payer = new ShippingPayer();
                         dynamic a00 = row;
-                        status.Id = (int)a00.id;
-                        status.Created = DateTime.Parse(a00.created);
-                        status.Updated = DateTime.Parse(a00.updated);
-                        status.Name = (string)a00.name;
-                        status.Code = (string)a00.code;
-                        status.DisplayOrder = (string)a00.display_order;
-                        listShippingPayer.Add(status);
+                        payer.Id = (int)a00.id;
+                        payer.Created = DateTime.Parse(a00.created);
+                        payer.Updated = DateTime.Parse(a00.updated);
+                        payer.Name = (string)a00.name;
+                        payer.Code = (string)a00.code;
+                        payer.DisplayOrder = (string)a00.display_order;
+                        listShippingPayer.Add(payer);
                     } catch (Exception ex) {
                         Log.Logger.Error(ex.Message);
                     }
@@ -104,7 +104,7 @@ namespace MerPro
                     setting = f.Setting;
                     // The interval from the settings is multiplied by 60, so a setting of 5 gives
                     // 300.
-                    resubmitInverval = setting.ResubmitInterval * 60;
+                    resubmitInterval = setting.ResubmitInterval * 60;
                     Common.Save(System.IO.Path.Combine(dataPath, Common.SettingFile), setting);
                 }
             }
@@ -207,9 +207,9 @@ namespace MerPro
             // All lookup helpers return the ID of the first entry whose name matches, or "" when
             // none does.
             String ret = "";
-            foreach (Brand status in listBrand) {
-                if (status.NameJa == mercari.BrandName) {
-                    ret = status.Id.ToString();
+            foreach (Brand brand in listBrand) {
+                if (brand.NameJa == mercari.BrandName) {
+                    ret = brand.Id.ToString();
                     break;
                 }
             }
@@ -227,9 +227,9 @@ namespace MerPro
         }
         private String getCategoryId(string parentId, string name) {
             String ret = "";
-            foreach (Category status in listCategory) {
-                if (status.ParentId == parentId && status.Name == name) {
-                    ret = status.Id.ToString();
+            foreach (Category category in listCategory) {
+                if (category.ParentId == parentId && category.Name == name) {
+                    ret = category.Id.ToString();
                     break;
                 }
             }
@@ -246,62 +246,62 @@ namespace MerPro
                 if (!String.IsNullOrEmpty(mercari.Size)) {
                     // Sizes are looked up under the resolved category's ID, using the item's size
                     // text.
-                    ItemSize status = listItemSize.Where(x => x.ParentId == category.Id && x.Name == mercari.Size).FirstOrDefault();
-                    if (status != null) {
-                        ret = status.Id.ToString();
+                    ItemSize size = listItemSize.Where(x => x.ParentId == category.Id && x.Name == mercari.Size).FirstOrDefault();
+                    if (size != null) {
+                        ret = size.Id.ToString();
                     }
                 }
             }
             return ret;
         }
-        private String getCondition(MercariItem mercari) {
+        private String getConditionId(MercariItem mercari) {
             String ret = "";
-            foreach (Condition status in listCondition) {
-                if (status.Name == mercari.ItemCondition) {
-                    ret = status.Id.ToString();
+            foreach (Condition condition in listCondition) {
+                if (condition.Name == mercari.ItemCondition) {
+                    ret = condition.Id.ToString();
                     break;
                 }
             }
             return ret;
         }
-        private String getShippingPayer(MercariItem mercari) {
+        private String getShippingPayerId(MercariItem mercari) {
             String ret = "";
-            foreach (ShippingPayer status in listShippingPayer) {
-                if (status.Name == mercari.ShippingPayer) {
-                    ret = status.Id.ToString();
+            foreach (ShippingPayer payer in listShippingPayer) {
+                if (payer.Name == mercari.ShippingPayer) {
+                    ret = payer.Id.ToString();
                     break;
                 }
             }
             return ret;
         }
-        private String getShippingMethod(MercariItem mercari) {
+        private String getShippingMethodId(MercariItem mercari) {
             String ret = "";
-            String payer = getShippingPayer(mercari);
+            String payer = getShippingPayerId(mercari);
             // Method names are matched together with the resolved payer ID, so the same method
             // name under another payer is never picked.
-            foreach (ShippingMethod status in listShippingMethod) {
-                if (status.Name == mercari.ShippingMethod && status.ShippingPayerId == payer) {
-                    ret = status.Id.ToString();
+            foreach (ShippingMethod method in listShippingMethod) {
+                if (method.Name == mercari.ShippingMethod && method.ShippingPayerId == payer) {
+                    ret = method.Id.ToString();
                     break;
                 }
             }
             return ret;
         }
-        private String getShippingArea(MercariItem mercari) {
+        private String getShippingAreaId(MercariItem mercari) {
             String ret = "";
-            foreach (ShippingArea status in listShippingArea) {
-                if (status.Name == mercari.ShippingFromArea) {
-                    ret = status.Id.ToString();
+            foreach (ShippingArea area in listShippingArea) {
+                if (area.Name == mercari.ShippingFromArea) {
+                    ret = area.Id.ToString();
                     break;
                 }
             }
             return ret;
         }
-        private String getShippingDuration(MercariItem mercari) {
+        private String getShippingDurationId(MercariItem mercari) {
             String ret = "";
-            foreach (ShippingDuration status in listShippingDuration) {
-                if (status.Name == mercari.ShippingDuration) {
-                    ret = status.Id.ToString();
+            foreach (ShippingDuration duration in listShippingDuration) {
+                if (duration.Name == mercari.ShippingDuration) {
+                    ret = duration.Id.ToString();
                     break;
                 }
             }
@@ -324,7 +324,7 @@ namespace MerPro
                         foreach (MercariItem item in loadMercari(comboFolder.Text)) {
                             listMercari.Add(item);
                         }
-                        List<MercariItem> list = Common.openExcel3(f.SelectFileName, 0);
+                        List<MercariItem> list = Common.openExcel(f.SelectFileName, 0);
                         for (int inx = 0; inx < list.Count; inx++) {
                             MercariItem item = list[inx];
                             item.CategoryId = getCategoryId(item);

@@ -7,6 +7,6 @@ namespace MerPro
 		/// <summary>
 		/// Callback shape the window uses to update status text and progress bar.
 		/// </summary>
-		private delegate void SetStatusLabelProp(string mgs1, string msg2, int progress, int max);
+		private delegate void SetStatusLabelProp(string msg1, string msg2, int progress, int max);
 	}
 }

@@ -25,7 +25,7 @@ namespace MerPro
         private List<ShippingDuration> listShippingDuration = new List<ShippingDuration>();
         private List<ShippingPayer> listShippingPayer = new List<ShippingPayer>();
         private Setting setting = new Setting();
-        private int resubmitInverval;
+        private int resubmitInterval;
         private string dataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "MerPro");
         private string currentPath;
         private Account currentAccount;
@@ -63,7 +63,7 @@ namespace MerPro
                 listAccount.Add(account);
             }
             setting = Common.Load<Setting>(Path.Combine(dataPath, Common.SettingFile));
-            resubmitInverval = setting.ResubmitInterval * 60;
+            resubmitInterval = setting.ResubmitInterval * 60;
             getFolder();
             if (comboFolder.Items.Count > 0)
             {
