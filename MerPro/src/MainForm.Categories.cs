@@ -54,7 +54,7 @@ namespace MerPro
             dynamic json = DynamicJson.Parse(jsonText, Encoding.UTF8);
 
             //正しいjsonか
-            if ((bool)(json != null))
+            if (json != null)
             {
                 // Cleared only after a parse that is not null, so the previous list is kept when
                 // parsing gives nothing.

@@ -60,7 +60,7 @@ namespace MerPro
                         Condition added = new Condition
                         {
                             Id = (int)condition.id,
-                            Created = DateTime.Parse((condition.created)),
+                            Created = DateTime.Parse(condition.created),
                             Updated = DateTime.Parse(condition.updated),
                             Name = condition.name,
                         };

@@ -425,7 +425,7 @@ namespace MerPro
 				  Account account = e.Argument as Account;
 				  if (account != null)
 				  {
-					  base.Invoke(new MainForm.SetStatusLabelProp(this.setStatusLabel), new object[]
+					  this.Invoke(new SetStatusLabelProp(setStatusLabel), new object[]
 					  {
 						  "ログイン:" + account.Email, 
 						  "", 
@@ -438,7 +438,7 @@ namespace MerPro
 						  string login = MercariApi.Login(account);
 						  if (login == "OK")
 						  {
-							  base.Invoke(new MainForm.SetStatusLabelProp(this.setStatusLabel), new object[]
+							  this.Invoke(new SetStatusLabelProp(setStatusLabel), new object[]
 							  {
 								  "ログイン成功", 
 								  "", 
@@ -448,7 +448,7 @@ namespace MerPro
 						  }
 						  else
 						  {
-							  base.Invoke(new MainForm.SetStatusLabelProp(this.setStatusLabel), new object[]
+							  this.Invoke(new SetStatusLabelProp(setStatusLabel), new object[]
 							  {
 								  "ログイン失敗(" + login + ")", 
 								  "", 
@@ -466,7 +466,7 @@ namespace MerPro
 						  return;
 					  }
 					  account.Logs.Add("出品一覧取得");
-					  base.Invoke(new MainForm.SetStatusLabelProp(this.setStatusLabel), new object[]
+					  this.Invoke(new SetStatusLabelProp(setStatusLabel), new object[]
 					  {
 						  account.Email + "の出品一覧を取得", 
 						  "", 
@@ -474,7 +474,7 @@ namespace MerPro
 						  0
 					  });
 					  this.getMercariItem(account);
-					  base.Invoke(new MainForm.SetStatusLabelProp(this.setStatusLabel), new object[]
+					  this.Invoke(new SetStatusLabelProp(setStatusLabel), new object[]
 					  {
 						  account.Email + "の出品一覧を取得(" + account.Sells.Count.ToString() + "件)", 
 						  "", 
@@ -506,7 +506,7 @@ namespace MerPro
 						  // ReportProgress.
 						  if (skipCommented && current.num_comments > 0)
 						  {
-							  base.Invoke(new MainForm.SetStatusLabelProp(this.setStatusLabel), new object[]
+							  this.Invoke(new SetStatusLabelProp(setStatusLabel), new object[]
 							  {
 								  current.Name + ":コメントあり", 
 								  "", 
@@ -517,7 +517,7 @@ namespace MerPro
 						  }
 						  else if (skipLiked && current.num_likes > 0)
 						  {
-							  base.Invoke(new MainForm.SetStatusLabelProp(this.setStatusLabel), new object[]
+							  this.Invoke(new SetStatusLabelProp(setStatusLabel), new object[]
 							  {
 								  current.Name + ":いいねあり", 
 								  "", 
@@ -528,7 +528,7 @@ namespace MerPro
 						  }
 						  else
 						  {
-							  base.Invoke(new MainForm.SetStatusLabelProp(this.setStatusLabel), new object[]
+							  this.Invoke(new SetStatusLabelProp(setStatusLabel), new object[]
 							  {
 								  current.Name + "の出品削除", 
 								  "", 
@@ -548,7 +548,7 @@ namespace MerPro
 							  {
 								  account.Logs.Add(string.Format("{0}を削除:{1}", current.Name, result));
 							  }
-							  base.Invoke(new MainForm.SetStatusLabelProp(this.setStatusLabel), new object[]
+							  this.Invoke(new SetStatusLabelProp(setStatusLabel), new object[]
 							  {
 								  current.Name + "の削除完了(" + result + ")", 
 								  "", 
@@ -560,7 +560,7 @@ namespace MerPro
 							  this.backgroundWorker2.ReportProgress(id + 1);
 							  // Waits Interval4 after each deletion, including the last;
 							  // cancellation only cuts the wait short.
-							  DateTime t = DateTime.Now.AddSeconds((double)this.setting.Interval4);
+							  DateTime t = DateTime.Now.AddSeconds(this.setting.Interval4);
 							  while (t > DateTime.Now && !this.backgroundWorker2.CancellationPending)
 							  {
 								  Thread.Sleep(0);
@@ -654,23 +654,19 @@ namespace MerPro
 						  }
 						  this.currentAccount.Items.Clear();
 						  bool alreadySelling = false;
-						  using (IEnumerator<MercariItem> enumerator = listMercari.GetEnumerator())
+						  foreach (MercariItem mercari in listMercari)
 						  {
-							  while (enumerator.MoveNext())
+							  if (mercari.Selected)
 							  {
-								  var mercari = enumerator.Current;
-								  if (mercari.Selected)
+								  // Items already on sale by name are left out. The "already
+								  // listed" message appears only when nothing else was queued.
+								  if (!this.listSelling.Any(i => i.Name == mercari.Name))
 								  {
-									  // Items already on sale by name are left out. The "already
-									  // listed" message appears only when nothing else was queued.
-									  if (!this.listSelling.Any(i => i.Name == mercari.Name))
-									  {
-										  this.currentAccount.Items.Add(mercari);
-									  }
-									  else
-									  {
-										  alreadySelling = true;
-									  }
+									  this.currentAccount.Items.Add(mercari);
+								  }
+								  else
+								  {
+									  alreadySelling = true;
 								  }
 							  }
 						  }
@@ -895,8 +891,7 @@ namespace MerPro
 					  this.toolStripStatusLabel1.Text = "出品一覧取得";
 					  try
 					  {
-						  bool flag = this.getMercariItem(this.currentAccount);
-						  if (flag)
+						  if (this.getMercariItem(this.currentAccount))
 						  {
 							  foreach (MercariItem current in this.currentAccount.Sells)
 							  {

@@ -41,13 +41,12 @@ namespace MerPro
                 foreach (dynamic row in result) {
                     try {
                         ShippingPayer payer = new ShippingPayer();
-                        dynamic a00 = row;
-                        payer.Id = (int)a00.id;
-                        payer.Created = DateTime.Parse(a00.created);
-                        payer.Updated = DateTime.Parse(a00.updated);
-                        payer.Name = (string)a00.name;
-                        payer.Code = (string)a00.code;
-                        payer.DisplayOrder = (string)a00.display_order;
+                        payer.Id = (int)row.id;
+                        payer.Created = DateTime.Parse(row.created);
+                        payer.Updated = DateTime.Parse(row.updated);
+                        payer.Name = (string)row.name;
+                        payer.Code = (string)row.code;
+                        payer.DisplayOrder = (string)row.display_order;
                         listShippingPayer.Add(payer);
                     } catch (Exception ex) {
                         Log.Logger.Error(ex.Message);
@@ -216,14 +215,12 @@ namespace MerPro
             return ret;
         }
         private String getCategoryId(MercariItem mercari) {
-            String ret = "";
             // Walks the three category levels starting from parent "0". If one level has no match,
             // its empty ID becomes the parent used for the next lookup.
             String id1 = getCategoryId("0", mercari.Category1);
             String id2 = getCategoryId(id1, mercari.Category2);
             String id3 = getCategoryId(id2, mercari.Category3);
-            ret = id3;
-            return ret;
+            return id3;
         }
         private String getCategoryId(string parentId, string name) {
             String ret = "";

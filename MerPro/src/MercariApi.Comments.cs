@@ -28,18 +28,12 @@ namespace MerPro
 				{
 					foreach (var i in json.data)
 					{
-						var id = i.id.ToString();
-						var poster = i.user.id.ToString();
-						var posterName = i.user.name;
-						var comment = i.message;
-						var posted = FromUnixTime((long)i.created);
-						
 						var data = new Comment();
-						data.Id = id;
-						data.UserId = poster;
-						data.UserName = posterName;
-						data.Message = comment;
-						data.Created = posted;
+						data.Id = i.id.ToString();
+						data.UserId = i.user.id.ToString();
+						data.UserName = i.user.name;
+						data.Message = i.message;
+						data.Created = FromUnixTime((long)i.created);
 						ret.Add(data);
 					}
 				}

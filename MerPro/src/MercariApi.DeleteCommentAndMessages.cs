@@ -58,14 +58,9 @@ namespace MerPro
                 {
                     foreach (var data in jsonobj.data)
                     {
-                        var id = data.id.ToString();
-                        var userId = data.user.id.ToString();
-                        var userName = data.user.name;
-                        var body = data.body;
                         // created arrives as Unix time and goes through FromUnixTime to become the
                         // message's DateTime.
-                        var created = (DateTime)FromUnixTime((long)data.created);
-                        messages.Add(new Message() { Id = id, UserId = userId, UserName = userName, Body = body, Created = created });
+                        messages.Add(new Message() { Id = data.id.ToString(), UserId = data.user.id.ToString(), UserName = data.user.name, Body = data.body, Created = FromUnixTime((long)data.created) });
                     }
                 }
             }

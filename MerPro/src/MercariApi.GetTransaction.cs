@@ -40,35 +40,23 @@ namespace MerPro
                 if (result.result == "OK")
                 {
                     // The id is converted to a string. The remaining fields are assigned as the
-                    // dynamic values taken from the response.
-                    var id = result.data.id.ToString();
-                    var status = result.data.status;
-                    var zipCode1 = result.data.zip_code1;
-                    var zipCode2 = result.data.zip_code2;
-                    // Joins the two postal code parts with a hyphen, so "123" and "4567" become
-                    // "123-4567".
-                    var zip = zipCode1 + "-" + zipCode2;
-                    var familyName = result.data.family_name;
-                    var firstName = result.data.first_name;
-                    var prefecture = result.data.prefecture;
-                    var city = result.data.city;
-                    var address1 = result.data.address1;
-                    var address2 = result.data.address2;
-                    var telephonenNumber = result.data.telephone;
-                    // Name is copied from the item passed in, not read from the response.
+                    // dynamic values taken from the response. Name is copied from the item passed
+                    // in, not read from the response.
                     trans = new Transaction
                     {
-                        Id = id,
+                        Id = result.data.id.ToString(),
                         Name = item.Name,
-                        Status = status,
-                        Zip = zip,
-                        FamilyName = familyName,
-                        FirstName = firstName,
-                        Prefecture = prefecture,
-                        City = city,
-                        Address1 = address1,
-                        Address2 = address2,
-                        Telephone = telephonenNumber
+                        Status = result.data.status,
+                        // Joins the two postal code parts with a hyphen, so "123" and "4567"
+                        // become "123-4567".
+                        Zip = result.data.zip_code1 + "-" + result.data.zip_code2,
+                        FamilyName = result.data.family_name,
+                        FirstName = result.data.first_name,
+                        Prefecture = result.data.prefecture,
+                        City = result.data.city,
+                        Address1 = result.data.address1,
+                        Address2 = result.data.address2,
+                        Telephone = result.data.telephone
                     };
                 }
             }
