@@ -13,7 +13,7 @@ namespace MerPro
             var items = new List<MercariItem>();
             // has_next stays false when tokens are missing, the response is empty, or the result
             // isn't OK.
-            has_next=false;
+            has_next = false;
 
             if (string.IsNullOrEmpty(account.AccessToken) || string.IsNullOrEmpty(account.GlobalAccessToken) || string.IsNullOrEmpty(account.SellerId))
             {
@@ -45,18 +45,18 @@ namespace MerPro
                 {
                     foreach (var data in json.data)
                     {
-						var item = new MercariItem()
-							{
-								Id = data.id,
-								Status = data.status,
-								Name = data.name,
-								Price = (int)data.price,
-								Description = data.description,
-                                num_likes = (int)data.num_likes,
-								num_comments = (int)data.num_comments,
-								checksum = data.checksum
-							};
-						item.Message = string.Format("いいね {0:0}件 コメント {1:0}件", item.num_likes, item.num_comments);
+                        var item = new MercariItem()
+                        {
+                            Id = data.id,
+                            Status = data.status,
+                            Name = data.name,
+                            Price = (int)data.price,
+                            Description = data.description,
+                            num_likes = (int)data.num_likes,
+                            num_comments = (int)data.num_comments,
+                            checksum = data.checksum
+                        };
+                        item.Message = string.Format("いいね {0:0}件 コメント {1:0}件", item.num_likes, item.num_comments);
 
                         if (data.IsDefined("transaction_evidence"))
                         {
@@ -66,21 +66,21 @@ namespace MerPro
                         if (data.IsDefined("buyer"))
                         {
                             item.buyer_id = data.buyer.id.ToString();
-                            item.buyer_name=data.buyer.name;
+                            item.buyer_name = data.buyer.name;
                         }
-						// After the loop pager_id holds the last listing's pager id, so the caller
-						// can pass it back to fetch the next page.
-						pager_id = (long)data.pager_id;
+                        // After the loop pager_id holds the last listing's pager id, so the caller
+                        // can pass it back to fetch the next page.
+                        pager_id = (long)data.pager_id;
 
-						// Only the first thumbnail is kept.
-						foreach (var thumb in data.thumbnails)
-						{
-							item.ImageUrl = thumb;
-							break;
-						}
+                        // Only the first thumbnail is kept.
+                        foreach (var thumb in data.thumbnails)
+                        {
+                            item.ImageUrl = thumb;
+                            break;
+                        }
 
                         item.Url = string.Format("https://item.mercari.com/jp/{0}/", item.Id);
-						items.Add(item);
+                        items.Add(item);
                     }
 
                     has_next = json.meta.has_next;
