@@ -366,9 +366,9 @@ namespace MerPro
             for (int id = 0; id < list.Count && !backgroundWorker5.CancellationPending; id++)
             {
                 setStatus(list[id].Name + "の出品停止", id + 1, list.Count);
-                string text = MercariApi.Stop(account, list[id].Id) ? "成功" : "失敗";
-                account.Logs.Add(string.Format("{0}を停止:{1}", list[id].Name, text));
-                setStatus(list[id].Name + "の停止完了(" + text + ")", id + 1, list.Count);
+                string result = MercariApi.Stop(account, list[id].Id) ? "成功" : "失敗";
+                account.Logs.Add(string.Format("{0}を停止:{1}", list[id].Name, result));
+                setStatus(list[id].Name + "の停止完了(" + result + ")", id + 1, list.Count);
                 backgroundWorker5.ReportProgress(id + 1);
                 DateTime t = DateTime.Now.AddSeconds(setting.Interval4);
                 while (t > DateTime.Now && !backgroundWorker5.CancellationPending)
